@@ -70,6 +70,7 @@ public class EnemyHealth : MonoBehaviour, IDamagable
     {
         // Mark as dead right away to prevent multiple death routines
         isDead = true;
+        FindFirstObjectByType<EnemyManager>()?.OnEnemyDied();
 
         // Disable colliders immediately.
         foreach (var col in colliders)
