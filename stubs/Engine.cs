@@ -136,7 +136,7 @@ namespace UnityEngine
         internal static void Write(FormattableString line) => Log.Add(FormattableString.Invariant(line));
 
         static List<MonoBehaviour> Behaviours() =>
-            scene.ToList().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+            scene.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator body) =>
             Resume(new Routine { owner = owner, body = body });

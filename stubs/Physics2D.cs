@@ -95,7 +95,7 @@ namespace UnityEngine
             {
                 body.transform.position += (Vector3)(body.linearVelocity * deltaTime);
             }
-            List<Collider2D> all = Colliders(~0).ToList();
+            List<Collider2D> all = Colliders(~0);
             var now = new HashSet<(Collider2D, Collider2D)>();
             var began = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
@@ -120,7 +120,7 @@ namespace UnityEngine
 
         static bool Moving(Rigidbody2D body) => !(body is null) && body.simulated;
 
-        static IEnumerable<Collider2D> Colliders(int layerMask) =>
+        static List<Collider2D> Colliders(int layerMask) =>
             Engine.scene.Where(g => g.activeInHierarchy && (layerMask & 1 << g.layer) != 0)
                 .SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
 
