@@ -78,8 +78,8 @@ namespace UnityEngine
 
             bool Due(Routine r)
             {
-                if (!routines.Contains(r)) return false;
-                if (r.owner.gameObject.destroyed || !r.owner.gameObject.activeInHierarchy)
+                // Routines of destroyed objects are already gone (Remove); a deactivated object stops its own.
+                if (!r.owner.gameObject.activeInHierarchy)
                 {
                     routines.Remove(r);
                     return false;
