@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Patrols between limits, chases the player when in sight, and does a timed melee box attack at
@@ -46,6 +47,7 @@ public class EnemyMeleeAttack : MonoBehaviour
     private bool isAttacking = false;
     private bool isTryingToAttack = false;
     private bool attackActiveFrames = false;
+    private readonly HashSet<IDamagable> hitThisSwing = new HashSet<IDamagable>();
     private Animator animator;
     private EnemyHealth health;
 
@@ -201,11 +203,11 @@ public class EnemyMeleeAttack : MonoBehaviour
         yield return new WaitForSeconds(0.3f);
 
         attackActiveFrames = true;
+        hitThisSwing.Clear();
 
         while (elapsed < attackDuration)
         {
-            // Damage is dealt every frame of the active window, so a target may be hit several
-            // times in one swing.
+            // The box is checked every frame of the active window; each target is hit once a swing.
             Attack();
             elapsed += Time.deltaTime;
             yield return null;
@@ -233,7 +235,7 @@ public class EnemyMeleeAttack : MonoBehaviour
         foreach (var hit in hits)
         {
             IDamagable damagable = hit.collider.GetComponent<IDamagable>();
-            if (damagable != null)
+            if (damagable != null && hitThisSwing.Add(damagable))
             {
                 damagable.Damage(damageAmount);
             }
@@ -304,9 +306,8 @@ public class EnemyMeleeAttack : MonoBehaviour
 
         // Raycast in the direction the enemy is facing
         Vector2 rayDirection = spriteRenderer.flipX ? Vector2.right : Vector2.left;
-        // The -0.25 x offset is fixed and does not follow facing, so the ray origin is shifted
-        // left in both directions.
-        Vector2 rayOrigin = groundCheck.position + new Vector3(-0.25f, 0.2f, 0f); // Adjust height if needed
+        // The origin sits 0.25 past the ground probe on the facing side.
+        Vector2 rayOrigin = groundCheck.position + new Vector3(rayDirection.x * 0.25f, 0.2f, 0f); // Adjust height if needed
         float checkDistance = 0.1f; // Small range to detect obstacles
 
         RaycastHit2D hit = Physics2D.Raycast(rayOrigin, rayDirection, checkDistance, groundMask);
@@ -346,7 +347,7 @@ public class EnemyMeleeAttack : MonoBehaviour
         {
             Vector2 rayDirection = spriteRenderer != null && spriteRenderer.flipX ? Vector2.right : Vector2.left;
             Gizmos.color = Color.red;
-            Gizmos.DrawLine(groundCheck.position + new Vector3(-0.25f, 0.2f, 0f), groundCheck.position + new Vector3(-0.25f, 0.2f, 0f) + (Vector3)rayDirection * 0.1f);
+            Gizmos.DrawLine(groundCheck.position + new Vector3(rayDirection.x * 0.25f, 0.2f, 0f), groundCheck.position + new Vector3(rayDirection.x * 0.25f, 0.2f, 0f) + (Vector3)rayDirection * 0.1f);
         }
     }
 }

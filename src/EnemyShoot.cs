@@ -176,9 +176,8 @@ public class EnemyShoot : MonoBehaviour
                                                bulletOrientation);
         }
 
-        if (sfxShoot != null)
+        if (sfxShoot != null && !health.isDead)
         {
-            // The sound plays even when the shot was skipped because the enemy died.
             sfxShoot.Play();
         }
 

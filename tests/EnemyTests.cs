@@ -132,29 +132,38 @@ public class EnemyTests : SceneTest
     }
 
     [Fact]
-    public void MeleeEnemyOutOfSightPatrolsAndTurnsAtItsRangeAndAtAGroundEdge()
+    public void MeleeEnemyOutOfSightPatrolsAndTurnsAtItsRangeAtAGroundEdgeAndAtWalls()
     {
         Solid("Ground", 2.5f, -1f, 11f, 1f, "Ground", "Ground");   // from x -3 to 8
         Solid("Player", -12f, 0f, 1f, 1f, "Player", "Player");
         Solid("Wall", -10f, 0f, 1f, 4f, "Ground", "Ground");
         EnemyMeleeAttack melee = Melee();
+        Solid("Far Ground", 20f, -1f, 12f, 1f, "Ground", "Ground");
+        Solid("Left Wall", 17f, 0f, 1f, 4f, "Ground", "Ground");    // right face at 17.5
+        Solid("Right Wall", 23f, 0f, 1f, 4f, "Ground", "Ground");   // left face at 22.5
+        EnemyMeleeAttack walled = Melee();
+        walled.transform.position = new Vector3(20f, 0f, 0f);
         Run(2);
         Assert.Equal(2f, melee.GetComponent<Rigidbody2D>().linearVelocity.x);
         Assert.Equal(2f, melee.GetComponent<Animator>().GetFloat("Speed"));
 
-        float least = 0f, most = 0f;
+        float least = 0f, most = 0f, walledLeast = 20f, walledMost = 20f;
         for (int i = 0; i < 600; i++)
         {
             Run(1);
             least = System.Math.Min(least, melee.transform.position.x);
             most = System.Math.Max(most, melee.transform.position.x);
+            walledLeast = System.Math.Min(walledLeast, walled.transform.position.x);
+            walledMost = System.Math.Max(walledMost, walled.transform.position.x);
         }
         Assert.InRange(most, 5f, 5.1f);       // start plus patrolRange
         Assert.InRange(least, -2.55f, -2.4f); // the ground ends before the range does
+        Assert.InRange(22.5f - walledMost, 0.8f, 0.9f);   // the wall ray looks as far ahead on both sides
+        Assert.InRange(walledLeast - 17.5f, 0.8f, 0.9f);
     }
 
     [Fact]
-    public void MeleeEnemyChasesAPlayerInSightStopsCloseAndStrikesThroughItsActiveWindow()
+    public void MeleeEnemyChasesAPlayerInSightStopsCloseAndStrikesItOnceASwing()
     {
         Solid("Ground", 0f, -1f, 40f, 1f, "Ground", "Ground");
         EnemyHealth player = Solid("Player", 6f, 0f, 1f, 1f, "Player", "Player").AddComponent<EnemyHealth>();
@@ -173,8 +182,8 @@ public class EnemyTests : SceneTest
         Assert.Equal(1, Logged("Melee animator trigger Attack"));
         Assert.Equal(100f, player.currHealth);
         Run(40);
-        float dealt = 100f - player.currHealth;
-        Assert.InRange(dealt, 24f, 26f);   // damageAmount 2 on each frame of the 0.2 s window
-        Assert.Equal(0f, dealt % 2f);
+        Assert.Equal(98f, player.currHealth);   // damageAmount 2, once in the 0.2 s window
+        Run(100);
+        Assert.Equal(96f, player.currHealth);   // the next swing hits again
     }
 }
