@@ -139,14 +139,14 @@ public class EnemyMeleeAttack : MonoBehaviour
             spriteRenderer.flipX = true;
             attackTransform.localPosition = new Vector3(0.3f, 0f, 0);
             // The ground probe sits just ahead of the feet on the facing side.
-            groundCheck.localPosition = new Vector3(0.55f, -0.4f, 0); ;
+            groundCheck.localPosition = new Vector3(0.55f, -0.4f, 0);
 
         }
         else
         {
             spriteRenderer.flipX = false;
             attackTransform.localPosition = new Vector3(-0.3f, 0f, 0);
-            groundCheck.localPosition = new Vector3(-0.55f, -0.4f, 0); ;
+            groundCheck.localPosition = new Vector3(-0.55f, -0.4f, 0);
 
         }
     }
@@ -272,8 +272,8 @@ public class EnemyMeleeAttack : MonoBehaviour
             rb.linearVelocity = new Vector2(patrolSpeed, rb.linearVelocity.y);
             spriteRenderer.flipX = true;
             // Patrol uses ±0.5 for the attack point, while the chase uses ±0.3.
-            attackTransform.localPosition = new Vector3(0.5f, 0f, 0); ;
-            groundCheck.localPosition = new Vector3(0.55f, -0.4f, 0); ;
+            attackTransform.localPosition = new Vector3(0.5f, 0f, 0);
+            groundCheck.localPosition = new Vector3(0.55f, -0.4f, 0);
 
 
             // The order matters: velocity and probes are set first, so the ground and wall checks
@@ -287,8 +287,8 @@ public class EnemyMeleeAttack : MonoBehaviour
         {
             rb.linearVelocity = new Vector2(-patrolSpeed, rb.linearVelocity.y);
             spriteRenderer.flipX = false;
-            attackTransform.localPosition = new Vector3(-0.5f, 0f, 0); ;
-            groundCheck.localPosition = new Vector3(-0.55f, -0.4f, 0); ;
+            attackTransform.localPosition = new Vector3(-0.5f, 0f, 0);
+            groundCheck.localPosition = new Vector3(-0.55f, -0.4f, 0);
 
             if (transform.position.x <= leftLimit.x || !CheckIfGroundInFront() || CheckIfWallInFront())
             {
