@@ -322,8 +322,6 @@ public class EnemyMeleeAttack : MonoBehaviour
         if (player == null || attackTransform == null)
             return;
 
-        float distance = Vector2.Distance(transform.position, player.transform.position);
-
         if (attackActiveFrames)
         {
             Gizmos.color = Color.red;

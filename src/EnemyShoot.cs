@@ -95,11 +95,6 @@ public class EnemyShoot : MonoBehaviour
         RaycastHit2D hit = Physics2D.Linecast(shotPoint.position,
                                               Player.transform.position, losMask);
 
-        // Calculate direction/distance as before
-        Vector3 dir = Player.transform.position - shotPoint.position;
-        float distanceX = Mathf.Abs(Player.transform.position.x - shotPoint.position.x);
-        float angleBetween = Mathf.Atan2(dir.y, dir.x);
-
         // Compute a simplified distance (Manhattan-like)
         Vector3 distanceV = Player.transform.position - shotPoint.position;
         // Vertical distance weighs 1.5×: a player 4 right and 2 up scores 4 + 3 = 7.
@@ -139,7 +134,6 @@ public class EnemyShoot : MonoBehaviour
 
         // Calculate initial orientation
         Vector3 dir = Player.transform.position - shotPoint.position;
-        float distanceX = Mathf.Abs(Player.transform.position.x - shotPoint.position.x);
         float angleBetween = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
         Quaternion bulletOrientation = Quaternion.Euler(0f, 0f, angleBetween);
 
@@ -171,9 +165,9 @@ public class EnemyShoot : MonoBehaviour
                 Destroy(vfxInstance, vfxLifetime);
             }
 
-            GameObject newBullet = Instantiate(bullet,
-                                               shotPoint.position - new Vector3(offsetX, offsetY, 0),
-                                               bulletOrientation);
+            Instantiate(bullet,
+                        shotPoint.position - new Vector3(offsetX, offsetY, 0),
+                        bulletOrientation);
         }
 
         if (sfxShoot != null && !health.isDead)
@@ -196,10 +190,6 @@ public class EnemyShoot : MonoBehaviour
         {
             var hit = Physics2D.Linecast(shotPoint.position,
                                          Player.transform.position, losMask);
-
-            Vector3 directionV = Player.transform.position - shotPoint.position;
-            float distanceX = Mathf.Abs(Player.transform.position.x - shotPoint.position.x);
-            float angleBetween = Mathf.Atan2(directionV.y, directionV.x);
 
             Vector3 distanceV = Player.transform.position - shotPoint.position;
             float simpleDistance = Mathf.Abs(distanceV.x) + Mathf.Abs(distanceV.y) * 1.5f;
